@@ -98,11 +98,12 @@ namespace WPFExcelReport
 		}
 
 		/// <summary>
-		/// 关闭工作簿
+		/// 关闭工作簿, 退出Excel
 		/// </summary>
 		public void Close()
 		{
 			workbook.Close();
+			_app.Quit();
 		}
 	}
 	#endregion

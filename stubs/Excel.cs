@@ -14,6 +14,14 @@ namespace Microsoft.Office.Interop.Excel
 	{
 		public bool Visible { get; set; }
 		public Workbooks Workbooks { get; } = new Workbooks();
+
+		// Excel's process lives until Quit; tests read it here
+		public bool Running { get; private set; } = true;
+
+		public void Quit()
+		{
+			Running = false;
+		}
 	}
 
 	public class Workbooks : IEnumerable

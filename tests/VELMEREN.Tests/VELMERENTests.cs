@@ -87,6 +87,7 @@ namespace VELMEREN.Tests
 			using (FileStream file = File.OpenRead(report.filename))
 				sheet = new HSSFWorkbook(file).GetSheetAt(0);
 			Directory.Delete(root, true);
+			Assert.False(report.exAgent._app.Running);
 			Assert.Equal("计品部订单统计", sheet.GetRow(0).GetCell(0).StringCellValue);
 			DataTable table = setUI.Tables["WASTAMM"];
 			Assert.Equal(table.Rows.Count + 1, sheet.LastRowNum);
