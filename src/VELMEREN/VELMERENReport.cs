@@ -50,10 +50,10 @@ namespace WPFExcelReport
         /// <summary>
         /// 填充EXCEL数据
         /// </summary>
-        /// <param name="setSoruce"></param>
+        /// <param name="setSource"></param>
         /// <param name="xStart"></param>
         /// <param name="yStart"></param>
-        public void FillInExcelData(DataSet setSoruce, int xStart = 2, int yStart = 1)
+        public void FillInExcelData(DataSet setSource, int xStart = 2, int yStart = 1)
         {
             try
             {
@@ -62,7 +62,7 @@ namespace WPFExcelReport
                 int i = xStart;
                 int j = yStart;
 
-                DataTable dtMAIN = setSoruce.Tables["WASTAMM"];
+                DataTable dtMAIN = setSource.Tables["WASTAMM"];
                 DataTable dtLocat = new DataTable();
 
                 dtLocat.Columns.Add("VKPLIEFTERM", typeof(string));
@@ -135,8 +135,7 @@ namespace WPFExcelReport
                  strCompany = "EVBEREL"; 
                  strExcelFile = "EVBEREL\\EVBERELReport.xls";
                  this.Standard = "VK02JP";
-                 var _GetExcelTemplet = System.IO.Path.Combine(ReflectionStudio.Core.PathHelper.ApplicationPath, "Report\\EVBEREL\\EVBERELReport.xls");
-                 TemplatePath = _GetExcelTemplet;
+                 TemplatePath = System.IO.Path.Combine(ReflectionStudio.Core.PathHelper.ApplicationPath, "Report\\EVBEREL\\EVBERELReport.xls");
                  destfolder = SetFolder(Root, "计品部订单统计");
                  string xdat = DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + DateTime.Now.Day.ToString();
                  string FileSvnm = "订单统计" + xdat ;
@@ -160,21 +159,20 @@ namespace WPFExcelReport
         /// <param name="KRS"></param>
         /// <param name="year">当前年</param>
         /// <param name="month">当前月</param>     
-        /// <param name="ordernumer">文件名</param>
+        /// <param name="ordernumber">文件名</param>
         /// <param name="fileType"></param>
-        private void ServerShareFile(string KRS, string year, string month, string ordernumer, string fileType)
+        private void ServerShareFile(string KRS, string year, string month, string ordernumber, string fileType)
         {
             string strFilename;
             string tempName = "";
-            string filename_Tmp = ordernumer;
             try
             {
                 // 准备目标文件名
-                filename = destfolder + @"\" + filename_Tmp + ".xls";
+                filename = destfolder + @"\" + ordernumber + ".xls";
                 strFilename = filename;
 
                 /* 生成含数据信息EXCEL文件 */
-                tempName = CreateFile(ordernumer);
+                tempName = CreateFile(ordernumber);
 
                 /*如果目标文件已存在，先删除它*/
                 if (File.Exists(strFilename))
@@ -210,12 +208,10 @@ namespace WPFExcelReport
             string tempName = "";
             try
             {
-                string locatdes = @"";
-                string locatorder = orderno;
                 exAgent.Open(TemplatePath);
                 exAgent.Company = strCompany;
                 exAgent.strExcelFile = strExcelFile;
-                exAgent.CreateNewSheet(orderno + ".xls", this.Standard, locatorder, locatdes,"");
+                exAgent.CreateNewSheet(orderno + ".xls", this.Standard, orderno, "", "");
                 
                 tempName = exAgent.FileName; //获取生成临时文件的名称            
                 exAgent.SetCurrentSheet(1);
