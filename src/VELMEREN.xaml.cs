@@ -106,7 +106,7 @@ namespace WPFExcelReport
 		{ 
 			try
 			{
-				using (LongOperation op = new LongOperation((Control)this, "读取符合条件的记录"))
+				using (LongOperation op = new LongOperation(this, "读取符合条件的记录"))
 				{
 					System.Data.DataSet dsX = new System.Data.DataSet();
 				 
