@@ -33,18 +33,18 @@ namespace WPFExcelReport
 		/// 查询基本信息数据
 		/// </summary>
 		/// <returns>DataSet</returns>
-		public DataSet GetVK02(DataRow dwABPOS)
+		public DataSet GetVK02(DataRow dwUI)
 		{
 			DataSet dsResult;
 			DataSet dsSourceTemp = new DataSet();
 			string tableName = "WASTAMM";
 
-			string POSTYPE = SqlText(dwABPOS["POSTYPE"].ToString().Trim());
-			string KRS = SqlText(dwABPOS["KRS"].ToString().Trim());
-			string LFD = SqlText(dwABPOS["LFD"].ToString().Trim());
-			string CUPO = SqlText(dwABPOS["CUPO"].ToString().Trim());
-			string FROMDNDATE = Regex.Replace(dwABPOS["FROMDNDATE"].ToString().Trim(), "[^0-9]", "");
-			string ENDDNDATE = Regex.Replace(dwABPOS["ENDDNDATE"].ToString().Trim(), "[^0-9]", "");
+			string POSTYPE = SqlText(dwUI["POSTYPE"].ToString().Trim());
+			string KRS = SqlText(dwUI["KRS"].ToString().Trim());
+			string LFD = SqlText(dwUI["LFD"].ToString().Trim());
+			string CUPO = SqlText(dwUI["CUPO"].ToString().Trim());
+			string FROMDNDATE = Regex.Replace(dwUI["FROMDNDATE"].ToString().Trim(), "[^0-9]", "");
+			string ENDDNDATE = Regex.Replace(dwUI["ENDDNDATE"].ToString().Trim(), "[^0-9]", "");
             try
             {
                 orlReadCommand = OracleDB.CreateCommand();
